@@ -21,7 +21,7 @@ namespace SytaVex
         {
             gameObject.SetActive(true);
 
-            if (game.mode == Game.Mode.Main)
+            if (game.mode == Game.Mode.Standard)
             {
                 rankingText.text = Utils.DisplayRanking(game.playerRanking);
                 if (game.playerRanking == 1)
@@ -49,7 +49,7 @@ namespace SytaVex
             rankingText.color = new Color(0f, 1f, 0f, 0f);
             rankingText.DOFade(1f, 1f);
 
-            if (game.mode == Game.Mode.Main)
+            if (game.mode == Game.Mode.Standard)
                 levelText.text = "Level " + DataManager.GetLevel();
             else
                 levelText.text = "Challenge " + game.menuChallenge.numChallenge;

@@ -1,7 +1,6 @@
 using MoreMountains.NiceVibrations;
 using System;
 using DG.Tweening;
-using NaughtyAttributes;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System;
-using NaughtyAttributes;
 using UnityEngine;
 using UnityEngine.UI;
 using MoreMountains.NiceVibrations;

@@ -1,0 +1,53 @@
+// Stand-in for the engine's web requests (UnityEngine.Networking): a real HTTP GET in the
+// background; an unreachable host is a network error.
+using System;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+    public class DownloadHandler
+    {
+        public string text { get; internal set; }
+    }
+
+    public class UnityWebRequest
+    {
+        static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
+        readonly string _url;
+        Task _task;
+
+        public DownloadHandler downloadHandler { get; } = new DownloadHandler();
+        public bool isNetworkError { get; private set; }
+        public bool isHttpError { get; private set; }
+        public string error { get; private set; }
+        public bool isDone => _task != null && _task.IsCompleted;
+
+        UnityWebRequest(string url) { _url = url; }
+
+        public static UnityWebRequest Get(string url) => new UnityWebRequest(url);
+
+        public UnityWebRequest SendWebRequest()
+        {
+            _task = Task.Run(async () =>
+            {
+                try
+                {
+                    using var response = await _client.GetAsync(_url);
+                    downloadHandler.text = await response.Content.ReadAsStringAsync();
+                    isHttpError = !response.IsSuccessStatusCode;
+                    if (isHttpError) error = "HTTP/1.1 " + (int)response.StatusCode;
+                }
+                catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException || e is InvalidOperationException)
+                {
+                    isNetworkError = true;
+                    error = e.Message;
+                }
+            });
+            return this;
+        }
+
+        /// <summary>Blocks until the answer is in (the host uses it so that a run repeats).</summary>
+        public void Wait() => _task?.Wait();
+    }
+}
