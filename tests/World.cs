@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using SytaVex.Host;
 using UnityEngine;
+using Xunit;
 
 namespace SytaVex.Tests
 {
@@ -18,6 +20,41 @@ namespace SytaVex.Tests
             DataManager._configJson = null;
             AdNetwork.rewardedReady = true;
             UnityEngine.Purchasing.UnityPurchasing.approveNextPurchase = false;
+        }
+
+        /// <summary>A fresh install started as the host starts it.</summary>
+        public static Scenes Start()
+        {
+            Reset();
+            var scenes = Scenes.Load();
+            Engine.Step();
+            return scenes;
+        }
+
+        /// <summary>Runs typed commands as the host does and returns what they printed.</summary>
+        public static string Type(params string[] lines)
+        {
+            var commands = new Commands();
+            return Capture(() =>
+            {
+                foreach (var line in lines) commands.Run(line);
+            });
+        }
+
+        /// <summary>Runs frames until the condition holds, for at most the given seconds.</summary>
+        public static bool RunUntil(Func<bool> condition, float seconds)
+        {
+            for (float t = 0; t < seconds; t += Engine.FrameTime)
+            {
+                if (condition()) return true;
+                Engine.Step();
+            }
+            return condition();
+        }
+
+        public static void NoException()
+        {
+            Assert.Empty(Engine.exceptions);
         }
 
         /// <summary>What the action printed.</summary>
