@@ -337,7 +337,9 @@ namespace SytaVex.Host
             game.scenePark = scenePark;
             game.resourcesManager = rm;
 
-            var center = Obj("Center", game.transform).AddComponent<Center>();
+            // Center sits on the game's object: the slots and the opponents it clears are the
+            // game's children.
+            var center = game.gameObject.AddComponent<Center>();
             center.game = game;
             center.pillar = Obj("pillar", center.transform);
             Rend(center.pillar, "pillarBottom", "pillarTop");

@@ -217,7 +217,8 @@ namespace UnityEngine
     /// <summary>Seeded at a fixed value, so that with fixed frames a run repeats.</summary>
     public static class Random
     {
-        static System.Random _random = new System.Random(12345);
+        internal const int SEED = 12345;
+        static System.Random _random = new System.Random(SEED);
         public static void InitState(int seed) { _random = new System.Random(seed); }
         public static int Range(int min, int max) => max <= min ? min : _random.Next(min, max);
         public static float Range(float min, float max) => min + (float)_random.NextDouble() * (max - min);
