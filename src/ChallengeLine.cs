@@ -91,6 +91,8 @@ namespace SytaVex {
 
         public void Hide() {
             this.gameObject.SetActive(false);
+            // A hidden row has no goal, so it reads 0 whatever an earlier challenge left in it.
+            this.nb = 0;
         }
 
         /// <summary>

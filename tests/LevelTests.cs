@@ -17,41 +17,13 @@ namespace SytaVex.Tests
             Engine.Clear();
         }
 
-        /// <summary>
-        /// True when a beam comes within the given angle of the player's slot, in its turning
-        /// direction.
-        /// </summary>
-        static bool BeamNear(Game game, float window)
-        {
-            var slot = game.player.playerSlot;
-            foreach (var beam in game.center.GetBeams())
-            {
-                float angle = beam.left ? beam.transform.eulerAngles.y - slot.angle : slot.angle - beam.transform.eulerAngles.y;
-                angle = (angle + 360) % 360;
-                if (angle > 0 && angle < window) return true;
-            }
-            return false;
-        }
-
-        /// <summary>Plays as a person would: taps when a beam comes near, until the status changes.</summary>
-        static void PlayUntil(Game game, Func<bool> done, float seconds)
-        {
-            for (float t = 0; t < seconds && !done(); t += Engine.FrameTime)
-            {
-                if (game.status == Game.Status.Playing && game.player.status == Player.Status.Resting && BeamNear(game, 45))
-                    World.Type("tap");
-                else
-                    Engine.Step();
-            }
-        }
-
         [Fact]
         public void AWonLevelEndsAtLevelTwoWithTheDiamondsAdded()
         {
             var scenes = World.Start();
             var game = scenes.game;
             World.Type("click bPlay");
-            PlayUntil(game, () => game.status == Game.Status.WillDiamonds || game.status == Game.Status.Revive, 120);
+            World.PlayUntil(game, () => game.status == Game.Status.WillDiamonds || game.status == Game.Status.Revive, 120);
             Assert.Equal(Game.Status.WillDiamonds, game.status);
 
             World.RunUntil(() => game.status == Game.Status.Diamonds, 2);

@@ -52,6 +52,34 @@ namespace SytaVex.Tests
             return condition();
         }
 
+        /// <summary>
+        /// True when a beam comes within the given angle of the player's slot, in its turning
+        /// direction.
+        /// </summary>
+        public static bool BeamNear(Game game, float window)
+        {
+            var slot = game.player.playerSlot;
+            foreach (var beam in game.center.GetBeams())
+            {
+                float angle = beam.left ? beam.transform.eulerAngles.y - slot.angle : slot.angle - beam.transform.eulerAngles.y;
+                angle = (angle + 360) % 360;
+                if (angle > 0 && angle < window) return true;
+            }
+            return false;
+        }
+
+        /// <summary>Plays as a person would: taps (twice for a double jump) when a beam comes near, until done.</summary>
+        public static void PlayUntil(Game game, Func<bool> done, float seconds, bool doubleJump = false)
+        {
+            for (float t = 0; t < seconds && !done(); t += Engine.FrameTime)
+            {
+                if (game.status == Game.Status.Playing && game.player.status == Player.Status.Resting && BeamNear(game, 45))
+                    World.Type(doubleJump ? new[] { "tap", "wait 0.15", "tap" } : new[] { "tap" });
+                else
+                    Engine.Step();
+            }
+        }
+
         public static void NoException()
         {
             Assert.Empty(Engine.exceptions);
