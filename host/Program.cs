@@ -11,6 +11,7 @@ namespace SytaVex.Host
     {
         public static void Main()
         {
+            AdService.Start();
             Scenes.Load();
             Engine.Step();
             var commands = new Commands();

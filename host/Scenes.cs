@@ -208,6 +208,8 @@ namespace SytaVex.Host
             t.tLevels = Label("tLevels", theme.transform);
             t.iLocked = Add<Image>("iLocked", theme.transform);
             t.iSelected = Add<Image>("iSelected", theme.transform);
+            t.iLocked.gameObject.SetActive(false);
+            t.iSelected.gameObject.SetActive(false);
             rm.MCTheme = theme;
 
             var character = Prefab("MCCharacter");
@@ -220,6 +222,8 @@ namespace SytaVex.Host
             c.iLocked = Add<Image>("iLocked", character.transform);
             c.iUnlocked = Add<Image>("iUnlocked", character.transform);
             c.iSelected = Add<Image>("iSelected", character.transform);
+            foreach (var image in new[] { c.iLocked, c.iUnlocked, c.iSelected })
+                image.gameObject.SetActive(false);
             rm.MCCharacter = character;
 
             var challenge = Prefab("Challenge");
@@ -229,11 +233,13 @@ namespace SytaVex.Host
             challenge.AddComponent<SoundButton>();
             ch.tNum = Label("tNum", challenge.transform);
             ch.iDone = Add<Image>("iDone", challenge.transform);
+            ch.iDone.gameObject.SetActive(false);
             rm.Challenge = challenge;
 
             var line = Prefab("ChallengeLine").AddComponent<ChallengeLine>();
             line.tIco = Add<Image>("tIco", line.transform);
             line.tCheck = Add<Image>("tCheck", line.transform);
+            line.tCheck.gameObject.SetActive(false);
             line.tCounter = Label("tCounter", line.transform);
             line.tLabel = Label("tLabel", line.transform);
             rm.ChallengeLine = line.gameObject;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using SytaVex.Host;
 using UnityEngine;
 using Xunit;
@@ -20,6 +21,9 @@ namespace SytaVex.Tests
             DataManager._configJson = null;
             AdNetwork.rewardedReady = true;
             UnityEngine.Purchasing.UnityPurchasing.approveNextPurchase = false;
+            // A fresh install has no store connection yet (InAppManager keeps it in statics).
+            foreach (var name in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+                typeof(InAppManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         /// <summary>A fresh install started as the host starts it.</summary>
