@@ -284,7 +284,10 @@ namespace SytaVex.Host
             pme.enclosureTop = Obj("enclosureTop", cell.transform, Vector3.forward * half);
             pme.enclosureBottom = Obj("enclosureBottom", cell.transform, Vector3.back * half);
             foreach (var e in new[] { pme.enclosureRight, pme.enclosureLeft, pme.enclosureTop, pme.enclosureBottom })
+            {
                 Rend(e, "fence");
+                e.SetActive(false);
+            }
             rm.ParkMapElement = cell;
 
             var popup = Prefab("PopupAddActivity").AddComponent<PopupAddActivity>();

@@ -156,15 +156,13 @@ namespace SytaVex {
 		public void AddBench(ParkMapElement pme) {
 			ParkBench bench = Instantiate(park.resourcesManager.Bench, park.transform).GetComponent<ParkBench>();
 			bench.transform.position = pme.transform.position;
-			// The cell's activity is recorded as Turnstile for a bench.
-			pme.info.hasActivity = ParkMapElement.Activity.Turnstile;
+			pme.info.hasActivity = ParkMapElement.Activity.Bench;
 			park.navMeshBaker.BuildMap();
 		}
 
 		public void BuyBench(ParkMapElement pme, System.Action done) {
 			BuyActivity(pme, DataManager.GetConfig().bench, () => {
-				// Bench purchase calls AddTurnstile.
-				AddTurnstile(pme);
+				AddBench(pme);
 				done();
 			});
 		}

@@ -9,7 +9,7 @@ namespace SytaVex {
     public class ParkMapElement : MonoBehaviour {
 
 		public enum Activity {
-			None, Toboggan, Tree, Swing, Turnstile, Badcule
+			None, Toboggan, Tree, Swing, Turnstile, Badcule, Bench
 		}
 
 		/// <summary>
@@ -79,6 +79,9 @@ namespace SytaVex {
 			}
 			if (parkMapElementJson.hasActivity == Activity.Badcule) {
 				park.parkItemManager.AddBadcule(element);
+			}
+			if (parkMapElementJson.hasActivity == Activity.Bench) {
+				park.parkItemManager.AddBench(element);
 			}
 			return element;
 		}
