@@ -21,6 +21,8 @@ namespace SytaVex.Host
                 Console.WriteLine("> " + line);
                 if (!commands.Run(line)) break;
             }
+            // As the engine does on quitting.
+            PlayerPrefs.Save();
         }
     }
 }

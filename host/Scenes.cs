@@ -83,7 +83,7 @@ namespace SytaVex.Host
             return c;
         }
 
-        static Sprite Blank(string name) => new Sprite(name, new Texture2D(1, 8));
+        static Sprite Blank(string name) => new Sprite(name, new Texture2D());
 
         #endregion
 

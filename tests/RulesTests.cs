@@ -29,6 +29,7 @@ namespace SytaVex.Tests
             DataManager.SetNumChallenge(4);
             DataManager.SetNumChallenge(2);
             DataManager.NextLevel();
+            Engine.Step();
             PlayerPrefs.Reload();
 
             Assert.Equal(30, DataManager.GetDiamonds());

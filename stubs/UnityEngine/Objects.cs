@@ -30,7 +30,7 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public override bool Equals(object o) => o is Object other ? this == other : (o == null && _destroyed);
+        public override bool Equals(object o) => ReferenceEquals(this, o) || (o == null && _destroyed);
         public override int GetHashCode() => _id;
 
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
@@ -188,7 +188,6 @@ namespace UnityEngine
 
         public Transform parent { get { return _parent; } set { SetParent(value, true); } }
         public int childCount => _children.Count;
-        public Transform GetChild(int index) => _children[index];
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)

@@ -24,21 +24,10 @@ namespace UnityEngine
 
     public class TrailRenderer : Renderer { }
 
+    /// <summary>A blank placeholder: every pixel is white.</summary>
     public class Texture2D : Object
     {
-        readonly Color[] _pixels;
-        public int width { get; }
-        public int height { get; }
-
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-            _pixels = Enumerable.Repeat(Color.white, width * height).ToArray();
-        }
-
-        public Color GetPixel(int x, int y) => _pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color color) => _pixels[y * width + x] = color;
+        public Color GetPixel(int x, int y) => Color.white;
     }
 
     public class Sprite : Object

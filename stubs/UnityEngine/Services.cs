@@ -63,9 +63,10 @@ namespace UnityEngine
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
     }
 
-    /// <summary>Preferences kept in a JSON file (PlayerPrefs.path).</summary>
+    /// <summary>Preferences kept in a JSON file (PlayerPrefs.path), written at the end of each frame.</summary>
     public static class PlayerPrefs
     {
+        static bool _dirty;
         public static string path = Environment.GetEnvironmentVariable("PLAYERPREFS_PATH")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SytaVex", "PlayerPrefs.json");
         static Dictionary<string, JsonElement> _values;
@@ -83,7 +84,7 @@ namespace UnityEngine
         /// <summary>Reads the file again at the next access (after path changed).</summary>
         public static void Reload() { _values = null; }
 
-        static void Set(string key, object value) { Values[key] = JsonSerializer.SerializeToElement(value); Save(); }
+        static void Set(string key, object value) { Values[key] = JsonSerializer.SerializeToElement(value); _dirty = true; }
 
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, value);
@@ -91,11 +92,17 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetInt32() : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
+        public static void DeleteKey(string key) { Values.Remove(key); _dirty = true; }
+        public static void DeleteAll() { Values.Clear(); _dirty = true; }
+
+        internal static void Flush()
+        {
+            if (_dirty) Save();
+        }
 
         public static void Save()
         {
+            _dirty = false;
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
             File.WriteAllText(path, JsonSerializer.Serialize(Values));
         }
