@@ -453,7 +453,6 @@ namespace SytaVex.Host
             name.inputField = Add<InputField>("inputField", name.transform);
             name.PlaceOlderPlayerName = Label("PlaceOlderPlayerName", name.inputField.transform);
             name.TextPlayerName = Label("TextPlayerName", name.inputField.transform);
-            name.inputField.textComponent = name.TextPlayerName;
             menu.nameInputField = name;
         }
 

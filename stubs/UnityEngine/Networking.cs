@@ -46,8 +46,5 @@ namespace UnityEngine.Networking
             });
             return this;
         }
-
-        /// <summary>Blocks until the answer is in (the host uses it so that a run repeats).</summary>
-        public void Wait() => _task?.Wait();
     }
 }

@@ -57,7 +57,6 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public Text textComponent;
         public string text = "";
         public Events.UnityEvent<string> onEndEdit { get; } = new Events.UnityEvent<string>();
     }
