@@ -421,7 +421,7 @@ namespace SytaVex.Host
 
             var gameUtils = Obj("GameUtils", root);
             var config = gameUtils.AddComponent<Config>();
-            config.gameKey = "host-beamjump";
+            config.gameKey = "host-game";
             // This machine's setting: ad requests go to the code's local address.
             config.isDevMode = true;
             var utils = gameUtils.AddComponent<SytaVex.GameUtils.Utils>();

@@ -167,7 +167,7 @@ namespace SytaVex.Tests
             AdService.Start();
             var game = World.Start().game;
             Assert.True(World.RunUntil(() => game.ads.IsShow(), 3));
-            Assert.NotEqual("host-beamjump", game.ads.ad.game_key);
+            Assert.NotEqual("host-game", game.ads.ad.game_key);
             World.Type("wait 1");
             Assert.Equal(new Vector3(0.9f, 4, -10), game.cam.cam.transform.position);
             Assert.InRange(game.menu.nameInputField.inputField.GetComponent<RectTransform>().anchoredPosition.x, -231, -229);
