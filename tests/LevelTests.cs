@@ -1,6 +1,4 @@
 using System;
-using System.Linq;
-using SytaVex.Host;
 using UnityEngine;
 using Xunit;
 
