@@ -1,5 +1,4 @@
 using System;
-using SytaVex.Host;
 using UnityEngine;
 using Xunit;
 
