@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace DigitalRubyShared
 {
-    public enum GestureRecognizerState { Possible, Began, Executing, Ended }
+    public enum GestureRecognizerState { Possible, Executing, Ended }
 
     public delegate void GestureRecognizerStateUpdatedDelegate(GestureRecognizer gesture);
 

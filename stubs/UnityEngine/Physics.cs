@@ -48,7 +48,6 @@ namespace UnityEngine
     {
         public Collider collider { get; set; }
         public Vector3 point { get; set; }
-        public float distance { get; set; }
     }
 
     public static class Physics
@@ -189,7 +188,7 @@ namespace UnityEngine
                 if (t.HasValue && t.Value <= maxDistance && t.Value < best)
                 {
                     best = t.Value;
-                    hitInfo = new RaycastHit { collider = col, point = origin + direction * t.Value, distance = t.Value };
+                    hitInfo = new RaycastHit { collider = col, point = origin + direction * t.Value };
                 }
             }
             return best < float.MaxValue;

@@ -9,7 +9,7 @@ namespace UnityEngine.Purchasing
     public enum ProductType { Consumable, NonConsumable }
     public enum InitializationFailureReason { PurchasingUnavailable }
     public enum PurchaseFailureReason { PaymentDeclined }
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
     public class ProductDefinition
     {
