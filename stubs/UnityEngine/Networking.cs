@@ -1,5 +1,5 @@
-// Stand-in for the engine's web requests (UnityEngine.Networking): a real HTTP GET in the
-// background; an unreachable host is a network error.
+// Stand-in for the engine's web requests (UnityEngine.Networking): a real HTTP GET; an
+// unreachable host is a network error.
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -21,7 +21,11 @@ namespace UnityEngine.Networking
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
         public string error { get; private set; }
-        public bool isDone => _task != null && _task.IsCompleted;
+        /// <summary>
+        /// Frames run faster than the wall clock, so the first look waits for the answer: a run
+        /// then repeats, and the answer comes the frame after the request.
+        /// </summary>
+        public bool isDone => _task != null && (_task.IsCompleted || _task.Wait(_client.Timeout));
 
         UnityWebRequest(string url) { _url = url; }
 
