@@ -21,11 +21,7 @@ namespace UnityEngine.Networking
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
         public string error { get; private set; }
-        /// <summary>
-        /// Frames run faster than the wall clock, so the first look waits for the answer: a run
-        /// then repeats, and the answer comes the frame after the request.
-        /// </summary>
-        public bool isDone => _task != null && (_task.IsCompleted || _task.Wait(_client.Timeout));
+        public bool isDone => _task != null && _task.IsCompleted;
 
         UnityWebRequest(string url) { _url = url; }
 
@@ -48,6 +44,9 @@ namespace UnityEngine.Networking
                     error = e.Message;
                 }
             });
+            // Frames run faster than the wall clock: the answer is waited for, so that a run
+            // repeats and the scripts see it done on their next look.
+            _task.Wait();
             return this;
         }
     }
