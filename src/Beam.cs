@@ -18,6 +18,7 @@ namespace SytaVex
         public Game game { get; set; }
         public GameObject beam { get; set; }
         public bool willChange { get; set; } = true;
+        private bool _shrinking;
 
         void Start()
         {
@@ -75,10 +76,10 @@ namespace SytaVex
         // Update is called once per frame
         void Update()
         {
-            // Runs every frame while the game is over, so the scale tween is restarted repeatedly
-            // until the object is destroyed.
-            if(game.status == Game.Status.Losing || game.status == Game.Status.WillDiamonds || game.status == Game.Status.Winning)
+            // Starts the shrink once when the game is over; the beam is destroyed when it ends.
+            if(!_shrinking && (game.status == Game.Status.Losing || game.status == Game.Status.WillDiamonds || game.status == Game.Status.Winning))
             {
+                _shrinking = true;
                 this.transform.DOKill();
                 this.transform.DOScale(0.1f, 0.3f).OnComplete(()=> {
                     Destroy(gameObject);

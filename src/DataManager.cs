@@ -340,8 +340,9 @@ namespace SytaVex
             if (_configJson == null)
             {
                 // Parsed once and cached. Later reads return the same object until SetConfig
-                // replaces it.
+                // replaces it. revive is forced as in SetConfig.
                 _configJson = Utils.JsonToObjectWithData<ConfigJson>(GetString(CONFIG, "{}"));
+                _configJson.revive = true;
             }
             return _configJson;
         }

@@ -84,9 +84,10 @@ namespace SytaVex
                             {
                                 adsManager.ShowInterstitial(()=> {
                                     // _status is written inside the callback because the early
-                                    // return below skips the assignment at the end.
-                                    _status = Status.Menu;
+                                    // return below skips the assignment at the end, and after
+                                    // StatusMenu, which reads the previous value.
                                     StatusMenu(refresh);
+                                    _status = Status.Menu;
                                 });
                                 // Status stays at its old value until the interstitial closes.
                                 return;
@@ -271,9 +272,6 @@ namespace SytaVex
                 if(json != null)
                     DataManager.SetConfig(json);
       });
-
-            // Runs right after the config request is started; the callback arrives later.
-            DataManager.DeleteAll();
         }
 
         private void HideAllMenus()

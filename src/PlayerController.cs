@@ -81,7 +81,7 @@ namespace SytaVex {
             if(game.status == Game.Status.Diamonds) {
                 // The run moves only while a touch is held and after the body has come down and
                 // turned to face the run direction.
-                if (CanDiamondsMove() && transform.position.y == 0 && transform.localEulerAngles.y == ROTATION_DIAMONDS) {
+                if (CanDiamondsMove() && transform.position.y == 0 && Mathf.Approximately(transform.localEulerAngles.y, ROTATION_DIAMONDS)) {
                     _rotation += Time.deltaTime * SPEED_DIAMONDS;
                     if(_rotation >= 360) {
                         // Clamped to one full turn, which ends the run and wins.

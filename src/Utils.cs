@@ -109,21 +109,21 @@ namespace SytaVex {
         }
 
         /// <summary>
-        /// 11, 12 and 13 take "th" despite their last digit; 1 gives "1st", 22 gives "22nd", 13
-        /// gives "13th".
+        /// 11, 12 and 13 (and 111, 112, 113...) take "th" despite their last digit; 1 gives "1st",
+        /// 22 gives "22nd", 13 gives "13th".
         /// </summary>
         public static string DisplayRanking(int rank)
         {
             var val = rank + "";
-            if (rank % 10 == 1 && rank != 11)
+            if (rank % 10 == 1 && rank % 100 != 11)
             {
                 val += "st";
             }
-            else if (rank % 10 == 2 && rank != 12)
+            else if (rank % 10 == 2 && rank % 100 != 12)
             {
                 val += "nd";
             }
-            else if (rank % 10 == 3 && rank != 13)
+            else if (rank % 10 == 3 && rank % 100 != 13)
             {
                 val += "rd";
             }

@@ -1,4 +1,5 @@
 using System;
+using SytaVex.Host;
 using UnityEngine;
 using Xunit;
 
@@ -26,6 +27,20 @@ namespace SytaVex.Tests
             Assert.Contains("tNumLevel: 1\n", screen);
             Assert.Contains("tDiamons: 0\n", screen);
             Assert.DoesNotContain("MenuRevive", screen);
+            World.NoException();
+        }
+
+        [Fact]
+        public void TheStartKeepsWhatWasSaved()
+        {
+            World.Reset();
+            DataManager.NextLevel();
+            DataManager.AddDiamonds(30);
+            Scenes.Load();
+            var screen = World.Type("wait 1", "screen");
+
+            Assert.Contains("tNumLevel: 2\n", screen);
+            Assert.Contains("tDiamons: 30\n", screen);
             World.NoException();
         }
 

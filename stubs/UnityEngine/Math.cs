@@ -200,6 +200,8 @@ namespace UnityEngine
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
         public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static float Max(float a, float b) => Math.Max(a, b);
+        /// <summary>Equal within a millionth of the larger value, as floats read back from a rotation are.</summary>
+        public static bool Approximately(float a, float b) => Math.Abs(a - b) <= 1e-6f * Math.Max(1f, Math.Max(Math.Abs(a), Math.Abs(b)));
         public static float Clamp(float v, float min, float max) => Math.Clamp(v, min, max);
         public static float Repeat(float t, float length)
         {
