@@ -64,7 +64,8 @@ namespace SytaVex
 
         /// <summary>
         /// The slot index is read again after the move, so it depends on characterDoingActivity
-        /// keeping its order during the one-second tween.
+        /// keeping its order during the one-second tween. A swing that ends during the move has
+        /// already sent the visitor out, so it is not seated.
         /// </summary>
         void Animation(ParkCharacter pc) {
             characterDoingActivity.Add(pc);
@@ -75,6 +76,7 @@ namespace SytaVex
                 oldParent = pc.transform.parent;
             }
             pc.transform.DOMove(slots[characterDoingActivity.IndexOf(pc)].position, 1).OnComplete(() => {
+                if (!characterDoingActivity.Contains(pc)) return;
                 pc.transform.parent = slots[characterDoingActivity.IndexOf(pc)];
                 pc.transform.localPosition = Vector3.zero;
                 pc.transform.localRotation = Quaternion.identity;
@@ -162,11 +164,16 @@ namespace SytaVex
             
             
             bool result = base.AddCharacter(character);
-            character.SetDestination(GetPositionWaiting(character));
+            if (result) character.SetDestination(GetPositionWaiting(character));
             return result;
         }
         public override void RemoveCharacter(ParkCharacter character) {
             base.RemoveCharacter(character);
+            // Those still walking or waiting move up one place; seated and leaving visitors have
+            // their agent off and keep theirs.
+            foreach (ParkCharacter pc in characters) {
+                if (pc.navMeshAgent.enabled) pc.SetDestination(GetPositionWaiting(pc));
+            }
         }
 
 

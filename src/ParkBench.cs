@@ -90,7 +90,7 @@ namespace SytaVex
             
             
             bool result = base.AddCharacter(character);
-            character.SetDestination(GetPositionWaiting(character));
+            if (result) character.SetDestination(GetPositionWaiting(character));
             return result;
         }
         public override void RemoveCharacter(ParkCharacter character) {

@@ -189,40 +189,44 @@ namespace SytaVex
         }
 
         public void DoToboggan() {
-            // Assigned even if null or if AddCharacter fails; in that case the activity stays set
-            // and later state changes are blocked.
+            // The current activity is left first, unless it refuses, as for a move; when
+            // AddCharacter refuses, no activity is kept, so later state changes go on.
+            if (!CleanAction()) return;
             _onGoingActivity = park.GetClosestParkTobogganNotFull(transform.position);
             if(_onGoingActivity) {
                 if(_onGoingActivity.AddCharacter(this)) {
                     state = State.ActivityToboggan;
-                }
+                } else _onGoingActivity = null;
             }
         }
 
         public void DoTree() {
+            if (!CleanAction()) return;
             _onGoingActivity = park.GetClosestParkTreeNotFull(transform.position);
             if(_onGoingActivity) {
                 if(_onGoingActivity.AddCharacter(this)) {
                     state = State.ActivityTree;
-                }
+                } else _onGoingActivity = null;
             }
         }
 
         public void DoSwing() {
+            if (!CleanAction()) return;
             _onGoingActivity = park.GetClosestParkSwingNotFull(transform.position);
             if(_onGoingActivity) {
                 if(_onGoingActivity.AddCharacter(this)) {
                     state = State.ActivitySwing;
-                }
+                } else _onGoingActivity = null;
             }
         }
 
         public void DoTurnStile() {
+            if (!CleanAction()) return;
             _onGoingActivity = park.GetClosestParkTurnstileNotFull(transform.position);
             if(_onGoingActivity) {
                 if(_onGoingActivity.AddCharacter(this)) {
                     state = State.ActivityTurnStile;
-                }
+                } else _onGoingActivity = null;
             }
         }
 
@@ -231,11 +235,12 @@ namespace SytaVex
         }
 
         public void DoBadcule() {
+            if (!CleanAction()) return;
             _onGoingActivity = park.GetClosestParkBadculeNotFull(transform.position);
             if (_onGoingActivity) {
                 if (_onGoingActivity.AddCharacter(this)) {
                     state = State.ActivityBadcule;
-                }
+                } else _onGoingActivity = null;
             }
         }
 

@@ -119,7 +119,7 @@ namespace SytaVex {
 
 		public override bool AddCharacter(ParkCharacter character) {
 			bool added = base.AddCharacter(character);
-			character.SetDestination(GetPositionWaiting(character), null);
+			if (added) character.SetDestination(GetPositionWaiting(character), null);
 			return added;
 		}
 

@@ -38,13 +38,13 @@ namespace SytaVex {
 		private void Animation(ParkCharacter pc) {
 			pc.navMeshAgent.enabled = false;
 			// The visitor climbs, steps to the top, waits a random 0.5-2 s, then slides 2.2 units
-			// to the right, tilting as it starts.
+			// to the right, tilting as it starts and straightening as it lands.
 			pc.transform.DOMove(transform.position + new Vector3(-1.25f, 1.5f, 0), 2).OnComplete(() => {
 				pc.transform.DOMove(transform.position + new Vector3(-1, 1.5f, 0), 0.5f).OnComplete(() => {
 					pc.transform.DOMove(transform.position + new Vector3(2.2f, 0, 0), 0.8f).SetDelay(Random.Range(0.5f, 2f)).OnStart(() => {
 						pc.transform.DORotate(pc.transform.localEulerAngles + new Vector3(-45, 0, 0), 0.45f);
 					}).OnComplete(() => {
-						pc.transform.DORotate(pc.transform.localEulerAngles - new Vector3(0, 0, -45), 0.25f).OnComplete(() => {
+						pc.transform.DORotate(pc.transform.localEulerAngles - new Vector3(-45, 0, 0), 0.25f).OnComplete(() => {
 							// Cleared before RemoveCharacter so the next head can start on a later
 							// Update.
 							characterDoingActivity = null;
@@ -63,7 +63,7 @@ namespace SytaVex {
 
 		public override bool AddCharacter(ParkCharacter character) {
 			bool added = base.AddCharacter(character);
-			character.SetDestination(GetPositionWaiting(character), null);
+			if (added) character.SetDestination(GetPositionWaiting(character), null);
 			return added;
 		}
 

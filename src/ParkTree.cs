@@ -80,7 +80,7 @@ namespace SytaVex {
         public override bool AddCharacter(ParkCharacter character)
         {
             bool res = base.AddCharacter(character);
-            character.SetDestination(GetPositionWaiting(character));
+            if (res) character.SetDestination(GetPositionWaiting(character));
             return res;
         }
 

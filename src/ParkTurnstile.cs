@@ -34,8 +34,8 @@ namespace SytaVex {
                         if (!characterDoingActivity.Contains(curParkCharacter))
                         {
                             Animation(curParkCharacter);
+                            characterDoingActivity.Add(curParkCharacter);
                         }
-                        characterDoingActivity.Add(curParkCharacter);
                     } else {
                         if (!characterDoingActivity.Contains(curParkCharacter))
                         {
@@ -59,7 +59,9 @@ namespace SytaVex {
             pc.transform.DOMove(this.transform.position + new Vector3(1.8f, 0.65f, 0f), 1f).OnComplete(() =>
             {
                 // The seat is chosen by the character's position in characterDoingActivity, so
-                // slots needs an entry for each rider.
+                // slots needs an entry for each rider. A spin that ends during the move has
+                // already sent the rider out, so it is not seated.
+                if (!characterDoingActivity.Contains(pc)) return;
                 pc.transform.parent = this.slots[characterDoingActivity.IndexOf(pc)];
                 pc.transform.localPosition = Vector3.zero;
                 pc.transform.localRotation = Quaternion.identity;
@@ -115,13 +117,18 @@ namespace SytaVex {
         public override bool AddCharacter(ParkCharacter character)
         {
             bool res = base.AddCharacter(character);
-            character.SetDestination(GetPositionWaiting(character));
+            if (res) character.SetDestination(GetPositionWaiting(character));
             return res;
         }
 
         public override void RemoveCharacter(ParkCharacter character)
         {
             base.RemoveCharacter(character);
+            // Those still walking or waiting move up one place; riders have their agent off.
+            foreach (ParkCharacter pc in characters)
+            {
+                if (pc.navMeshAgent.enabled) pc.SetDestination(GetPositionWaiting(pc));
+            }
         }
 
         public Vector3 GetPositionWaiting(ParkCharacter character) {

@@ -159,6 +159,77 @@ namespace SytaVex.Tests
         }
 
         [Fact]
+        public void AVisitorSentToAnotherRideLeavesTheQueueOfTheFirst()
+        {
+            var park = OpenPark();
+            park.parkItemManager.AddToboggan(Cell(park, 0, 0));
+            park.parkItemManager.AddSwing(Cell(park, 0, -1));
+            var first = park.characterController.characterFocus;
+            World.Type("wait 0.2", "click bToboggan", "click bSwing");
+            Assert.Equal(ParkCharacter.State.ActivitySwing, first.state);
+
+            park.AddCharacter();
+            var second = park.GetParkCharacters().First(c => c != first);
+            World.Type("wait 0.2");
+            second.DoToboggan();
+            Assert.True(World.RunUntil(() => second.transform.position.y > 1, 20));
+            World.NoException();
+        }
+
+        /// <summary>
+        /// A turnstile or a seesaw on the first cell; the focused visitor is sent to it with its
+        /// button and is seated once the ride starts.
+        /// </summary>
+        static (ParkActivity ride, ParkCharacter rider, ParkCharacter other, float length) RideStarted(bool turnstile)
+        {
+            var park = OpenPark();
+            if (turnstile) park.parkItemManager.AddTurnstile(Cell(park, 0, 0));
+            else park.parkItemManager.AddBadcule(Cell(park, 0, 0));
+            park.AddCharacter();
+            var rider = park.characterController.characterFocus;
+            World.Type("wait 0.2", turnstile ? "click bTurnstile" : "click bBadcule");
+            Assert.True(World.RunUntil(() => rider.stopFocus, 30));
+            ParkActivity ride = turnstile ? park.GetParkTurnstiles()[0] : park.GetParkBadcules()[0];
+            return (ride, rider, park.GetParkCharacters().First(c => c != rider), turnstile ? 15 : 10.5f);
+        }
+
+        /// <summary>Sends the visitor to the ride from the given distance behind the second place of its queue, facing the ride.</summary>
+        static void JoinFrom(ParkCharacter visitor, ParkActivity ride, float behind)
+        {
+            var spot = ride.transform.position + Vector3.left * (4.75f + behind);
+            visitor.transform.position = spot;
+            visitor.transform.rotation = Quaternion.LookRotation(ride.transform.position - spot, Vector3.up);
+            if (ride is ParkTurnstile) visitor.DoTurnStile(); else visitor.DoBadcule();
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void AVisitorBoardingInTheRidesLastSecondLeavesWithTheOthers(bool turnstile)
+        {
+            var (ride, rider, other, length) = RideStarted(turnstile);
+            Engine.Run(length - 0.5f);
+            JoinFrom(other, ride, 0);
+            Assert.True(World.RunUntil(() => rider.navMeshAgent.enabled && other.navMeshAgent.enabled, 5));
+            Assert.False(other.stopFocus);
+            Assert.False(ride.IsFull());
+            World.NoException();
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void AVisitorWalkingToTheQueueMovesUpWhenTheRiderAheadLeaves(bool turnstile)
+        {
+            var (ride, rider, other, length) = RideStarted(turnstile);
+            Engine.Run(length + 0.5f);
+            JoinFrom(other, ride, 3);
+            Assert.True(World.RunUntil(() => other.stopFocus, 5));
+            Assert.True(rider.navMeshAgent.enabled);
+            World.NoException();
+        }
+
+        [Fact]
         public void ZoomStaysInItsLimitsAndDraggingDropsTheFocus()
         {
             var park = OpenPark();
