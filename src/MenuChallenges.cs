@@ -50,7 +50,7 @@ namespace SytaVex
             AddChallenges3(2, 20, 10, 10, 30);
             AddChallenges3(2, 10, 10, 15, 30);
             AddChallenges3(2, 10, 20, 10, 30);
-            AddChallenges3(2, 10, 10, 15, 30);
+            AddChallenges3(2, 10, 20, 15, 20);
             AddChallenges3(2, 20, 20, 15, 20);
             AddChallenges3(2, 20, 20, 10, 30);
             AddChallenges3(2, 20, 10, 15, 30);
@@ -67,7 +67,7 @@ namespace SytaVex
             AddChallenges3(3, 20, 10, 10, 30);
             AddChallenges3(3, 10, 10, 15, 30);
             AddChallenges3(3, 10, 20, 10, 30);
-            AddChallenges3(3, 10, 10, 15, 30);
+            AddChallenges3(3, 10, 20, 15, 20);
             AddChallenges3(3, 20, 20, 15, 20);
             AddChallenges3(3, 20, 20, 10, 30);
             AddChallenges3(3, 20, 10, 15, 30);

@@ -138,7 +138,8 @@ namespace SytaVex
             new CharacterInfo() { diamonds = 1000, num = 22 },
         };
         /// <summary>
-        /// Weighted pools are built once and cached for the rest of the process.
+        /// The pool of all characters is built once and cached for the rest of the process; the
+        /// pool of unlocked ones is built again at each call.
         /// </summary>
         private static System.Collections.Generic.List<int> CHARACTERS_CHANCE = null;
         private static System.Collections.Generic.List<int> CHARACTERS_UNLOCK_CHANCE = null;
@@ -217,8 +218,8 @@ namespace SytaVex
                 return Utils.DEFAULT_IA_CHARACTER;
             }
 
-            // This pool is cached the first time it is built, so characters unlocked later do not
-            // join it until the process restarts.
+            // Built again at each call, so characters unlocked since the last one join it.
+            CHARACTERS_UNLOCK_CHANCE = null;
             if(CHARACTERS_UNLOCK_CHANCE == null)
             {
                 CHARACTERS_UNLOCK_CHANCE = new System.Collections.Generic.List<int>();

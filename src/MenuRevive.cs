@@ -87,12 +87,13 @@ namespace SytaVex
             // MoveTowards stops exactly at 1, so the equality test below is reached.
             iProgressBar.fillAmount = Mathf.MoveTowards(iProgressBar.fillAmount, 1f, Time.deltaTime / REWARDED_VIDEO_TIMER);
 
-            // Runs once when the window closes: disables the video button and stops its pulse.
+            // Runs once when the window closes: disables the video button and ends its pulse, which
+            // completes back to full size.
             if (iProgressBar.fillAmount == 1 && bRiveveRewardVideo.interactable)
             {
                 bRiveveRewardVideo.interactable = false;
                 iProgressBar.color = Color.grey;
-                bRiveveRewardVideo.GetComponent<RectTransform>().DOKill();
+                bRiveveRewardVideo.GetComponent<RectTransform>().DOKill(true);
             }
 
             // Skip becomes usable only after the configured delay since Display reset _totalTime.

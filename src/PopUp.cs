@@ -32,7 +32,7 @@ namespace SytaVex {
                 sizeContent += rt.sizeDelta.y;
             }
             //Size step 2
-            sizeContent += 60 * buttons.Length - 1;
+            sizeContent += 60 * (buttons.Length - 1);
             if (scaleContent) {
                 RectTransform rt = popUp.content.GetComponent<RectTransform>();
                 rt.sizeDelta = new Vector2(rt.sizeDelta.x, sizeContent);

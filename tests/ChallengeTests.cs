@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -61,6 +62,19 @@ namespace SytaVex.Tests
             Assert.Contains("contentScroll/Challenge(Clone)#1/iDone", grid);
             Assert.Contains("contentScroll/Challenge(Clone)#2\n", grid);
             World.NoException();
+        }
+
+        [Fact]
+        public void NoTwoBlocksOfThreeGoalChallengesAreAlike()
+        {
+            var game = World.Start().game;
+            World.Type("click bChallenges", "wait 1");
+            // From the 41st on, the challenges come four at a time, each block its own set of raised goals.
+            var blocks = game.menuChallenges.infos.Skip(40)
+                .Select((i, n) => (block: n / 4, goals: (i.nbBeams, i.nbJump, i.nbDoubleJumps, i.nbPoints, i.nbSeconds)))
+                .GroupBy(x => x.block, x => x.goals.ToString()).Select(g => string.Join(" ", g)).ToList();
+            Assert.Equal(32, blocks.Count);
+            Assert.Equal(blocks.Count, blocks.Distinct().Count());
         }
 
         [Fact]
