@@ -18,6 +18,7 @@ namespace SytaVex {
                         oc(null);
                     }
                     _requests.Remove(r);
+                    r.Dispose();
                     break;
                 }
             }

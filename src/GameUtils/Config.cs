@@ -90,6 +90,7 @@ namespace SytaVex.GameUtils {
                     }
 
                     _requests.Remove(request);
+                    request.Dispose();
                     break;
                 }
             }
@@ -139,12 +140,13 @@ namespace SytaVex.GameUtils {
         }
 
         /// <summary>
-        /// Fire-and-forget: the response and any error are ignored.
+        /// Fire-and-forget: the response and any error are ignored, and the request is disposed
+        /// once done.
         /// </summary>
         public void DisplayAd() {
             Debug.Log("DisplayAd");
             var request =  UnityEngine.Networking.UnityWebRequest.Get(GetUrl("display"));
-            request.SendWebRequest();
+            request.SendWebRequest().completed += (operation) => request.Dispose();
         }
 
         /// <summary>
@@ -154,7 +156,7 @@ namespace SytaVex.GameUtils {
             Debug.Log("ClickAd");
 
             var request =  UnityEngine.Networking.UnityWebRequest.Get(GetUrl("click"));
-            request.SendWebRequest();
+            request.SendWebRequest().completed += (operation) => request.Dispose();
         }
 
     }

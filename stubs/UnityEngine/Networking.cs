@@ -4,14 +4,28 @@ using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 
+namespace UnityEngine
+{
+    /// <summary>
+    /// An operation handed back once it is done (a request waits for its answer when sent), so
+    /// completed runs as soon as it is subscribed to.
+    /// </summary>
+    public class AsyncOperation
+    {
+        public event Action<AsyncOperation> completed { add { value(this); } remove { } }
+    }
+}
+
 namespace UnityEngine.Networking
 {
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
+
     public class DownloadHandler
     {
         public string text { get; internal set; }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
         readonly string _url;
@@ -27,7 +41,7 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Get(string url) => new UnityWebRequest(url);
 
-        public UnityWebRequest SendWebRequest()
+        public UnityWebRequestAsyncOperation SendWebRequest()
         {
             _task = Task.Run(async () =>
             {
@@ -47,7 +61,14 @@ namespace UnityEngine.Networking
             // Frames run faster than the wall clock: the answer is waited for, so that a run
             // repeats and the scripts see it done on their next look.
             _task.Wait();
-            return this;
+            return new UnityWebRequestAsyncOperation();
+        }
+
+        /// <summary>Lets go of the request and its answer.</summary>
+        public void Dispose()
+        {
+            _task = null;
+            downloadHandler.text = null;
         }
     }
 }
