@@ -18,8 +18,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequestAsyncOperation : AsyncOperation { }
-
     public class DownloadHandler
     {
         public string text { get; internal set; }
@@ -41,7 +39,7 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Get(string url) => new UnityWebRequest(url);
 
-        public UnityWebRequestAsyncOperation SendWebRequest()
+        public AsyncOperation SendWebRequest()
         {
             _task = Task.Run(async () =>
             {
@@ -61,7 +59,7 @@ namespace UnityEngine.Networking
             // Frames run faster than the wall clock: the answer is waited for, so that a run
             // repeats and the scripts see it done on their next look.
             _task.Wait();
-            return new UnityWebRequestAsyncOperation();
+            return new AsyncOperation();
         }
 
         /// <summary>Lets go of the request and its answer.</summary>
