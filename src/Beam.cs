@@ -9,7 +9,7 @@ namespace SytaVex
         /// <summary>
         /// One player sector: 72 degrees with five players.
         /// </summary>
-        public static float STOPING_ANGLE = 360f / Center.NB_PLAYERS;
+        public static float STOPPING_ANGLE = 360f / Center.NB_PLAYERS;
         public static float START_TIME = 0.50f;
 
         public TrailRenderer trail;
@@ -25,9 +25,9 @@ namespace SytaVex
             willChange = Random.Range(0, 2) == 0;
             // Starts the beam aligned on a random sector boundary so rotations stay on multiples
             // of 72.
-            var ajustementAngle = (360f / Center.NB_PLAYERS) * Random.Range(0, Center.NB_PLAYERS);
+            var adjustmentAngle = (360f / Center.NB_PLAYERS) * Random.Range(0, Center.NB_PLAYERS);
 
-            transform.Rotate(Vector3.up, ajustementAngle);
+            transform.Rotate(Vector3.up, adjustmentAngle);
 
             SetLeft(Random.Range(0, 2) == 0);
         }

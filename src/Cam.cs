@@ -9,8 +9,8 @@ namespace SytaVex
         /// <summary>
         /// Shifted sideways so the menu stays clear of the displayed ad.
         /// </summary>
-        private static Vector3 POSTION_MENU_ADS = new Vector3(0.9f, 4, -10);
-        private static Vector3 POSTION_MENU = new Vector3(0, 4, -10);
+        private static Vector3 POSITION_MENU_ADS = new Vector3(0.9f, 4, -10);
+        private static Vector3 POSITION_MENU = new Vector3(0, 4, -10);
         private static float SPEED = 15;
 
         public Game game;
@@ -23,7 +23,7 @@ namespace SytaVex
         void Start()
         {
             _posStart = cam.transform.position;
-            cam.transform.position = POSTION_MENU;
+            cam.transform.position = POSITION_MENU;
 
             _distanceStart = game.canvasBack.planeDistance;
             // In menus the background canvas is pulled halfway towards the camera.
@@ -42,14 +42,14 @@ namespace SytaVex
             {
                 if (game.ads.IsShow())
                 {
-                    tf.position = Vector3.MoveTowards(tf.position, POSTION_MENU_ADS, speed);
+                    tf.position = Vector3.MoveTowards(tf.position, POSITION_MENU_ADS, speed);
                     // Called every frame to keep the name field's layout in step with whether an
                     // ad is shown.
                     game.menu.nameInputField.InputFieldAds();
                 }
                 else
                 {
-                    tf.position = Vector3.MoveTowards(tf.position, POSTION_MENU, speed);
+                    tf.position = Vector3.MoveTowards(tf.position, POSITION_MENU, speed);
                     game.menu.nameInputField.InputFieldNoAds();
                 }
 

@@ -67,7 +67,7 @@ namespace SytaVex {
             return Mathf.Max(0, this.nb - this.value);
         }
 
-        public void Inscrease(int nb) {
+        public void Increase(int nb) {
             // Once a goal is met, further increments are ignored, so value stops growing.
             bool isAlreadyFinished = this.GetVal() == 0;
             if (!isAlreadyFinished) {

@@ -35,13 +35,13 @@ namespace SytaVex
 
         public void InitDiamonds()
         {
-            var nbMaxDiamons = 15;
+            var nbMaxDiamonds = 15;
 
-            for (int i = 1; i <= nbMaxDiamons; i++)
+            for (int i = 1; i <= nbMaxDiamonds; i++)
             {
                 // Spacing of 360/16 = 22.5 degrees leaves the slot at angle 0 empty, e.g. i = 1
                 // sits at 22.5 degrees.
-                var angle = (360f / (nbMaxDiamons + 1)) * i;
+                var angle = (360f / (nbMaxDiamonds + 1)) * i;
                     
                 var pos = Vector3.zero;
                 pos.y = 0.5f;

@@ -17,10 +17,10 @@ namespace SytaVex
 
         private void Reset()
         {
-            var posY = transform.position;
+            var pos = transform.position;
             // Parked below the scene until play starts.
-            posY.y = -10;
-            transform.position = posY;
+            pos.y = -10;
+            transform.position = pos;
         }
 
         // Update is called once per frame

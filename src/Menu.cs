@@ -93,7 +93,7 @@ namespace SytaVex {
             IAlertAnimationStart();
 
             // ANIM NOADS
-            AnimNoAddStart();
+            AnimNoAdsStart();
         }
 
         void Start() {
@@ -107,13 +107,13 @@ namespace SytaVex {
         /// Pulses the No Ads button to 1.1 times its starting size and back, one second each way.
         /// The next cycle starts from the completion callback, so the stack never grows.
         /// </summary>
-        void AnimNoAddStart() {
+        void AnimNoAdsStart() {
             RectTransform rt = bNoAds.GetComponent<RectTransform>();
             // Captured once per cycle. Only x is used, so the pulse assumes a uniform scale.
             Vector3 scale = rt.localScale;
             rt.DOScale(scale.x * 1.1f, 1f).SetEase(Ease.Linear).OnComplete(delegate() {
                 rt.DOScale(scale.x, 1f).SetEase(Ease.Linear).OnComplete(delegate() {
-                    AnimNoAddStart();
+                    AnimNoAdsStart();
                 });
             });
         }
@@ -166,7 +166,7 @@ namespace SytaVex {
                 // was shown again.
                 KillAll();
                 // Every button starts at zero so each one grows in from nothing.
-                ScallAll(Vector3.zero);
+                ScaleAll(Vector3.zero);
                 this.gameObject.SetActive(true);
                 bPlay.transform.DOScale(1, ANIMATION_TIME).SetEase(ANIMATION_EFFECT);
                 bCustom.transform.DOScale(1, ANIMATION_TIME).SetDelay(ANIMATION_TIME / 2f).SetEase(ANIMATION_EFFECT);
@@ -179,7 +179,7 @@ namespace SytaVex {
         }
 
 
-        void ScallAll(Vector3 scale) {
+        void ScaleAll(Vector3 scale) {
             bPlay.transform.localScale      = scale;
             bCustom.transform.localScale    = scale;
             bChallenges.transform.localScale= scale;

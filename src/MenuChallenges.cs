@@ -211,7 +211,7 @@ namespace SytaVex
                 _isShow = true;
                 KillAll();
                 // Buttons start at scale zero so that the show animation grows them from nothing.
-                ScallAll(Vector3.zero);
+                ScaleAll(Vector3.zero);
                 gameObject.SetActive(true);
                 // The back button appears after half of the show animation, once the list has
                 // started sliding.
@@ -223,7 +223,7 @@ namespace SytaVex
             }
         }
 
-        private void ScallAll(Vector3 scale)
+        private void ScaleAll(Vector3 scale)
         {
             bBack.transform.localScale = scale;
         }

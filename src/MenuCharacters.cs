@@ -261,18 +261,18 @@ namespace SytaVex
         private int  _index  = 0;
         private bool _isShow = false;
         private static int NUM_CHARACTERS = 0;
-        private static int NUM_THEMS      = 1;
+        private static int NUM_THEMES     = 1;
 
         public static Vector3 GetScale(bool max1 = false)
         {
             // The scale is the screen aspect compared with 9:16. For example, a 1080x1920 screen
             // gives 1, and 1440x1920 gives 1.333.
-            var o = (float)Screen.width / Screen.height / 0.5625f;
-            if (max1 && o > 1f)
+            var scale = (float)Screen.width / Screen.height / 0.5625f;
+            if (max1 && scale > 1f)
             {
-                o = 1f;
+                scale = 1f;
             }
-            return Vector3.one * o;
+            return Vector3.one * scale;
         }
         public static Vector3 GetPosByNum(int num)
         {
@@ -313,7 +313,7 @@ namespace SytaVex
             });
             bThemes.onClick.AddListener(() =>
             {
-                _index = NUM_THEMS;
+                _index = NUM_THEMES;
                 UpdateUI();
             });
 
@@ -347,10 +347,10 @@ namespace SytaVex
         public void UpdateUI()
         {
             bCharacters.interactable = !(_index == NUM_CHARACTERS);
-            bThemes.interactable     = !(_index == NUM_THEMS);
+            bThemes.interactable     = !(_index == NUM_THEMES);
 
             AppearList(characters.gameObject, NUM_CHARACTERS);
-            AppearList(themes.gameObject, NUM_THEMS);
+            AppearList(themes.gameObject, NUM_THEMES);
         }
 
         public void SelectCharactersList()
@@ -394,7 +394,7 @@ namespace SytaVex
             {
                 _isShow = true;
                 KillAll();
-                ScallAll(Vector3.zero);
+                ScaleAll(Vector3.zero);
                 gameObject.SetActive(true);
                 // Tab buttons are limited to scale 1 on wide screens. The back button always goes
                 // to 1.
@@ -406,7 +406,7 @@ namespace SytaVex
             }
         }
 
-        private void ScallAll(Vector3 scale)
+        private void ScaleAll(Vector3 scale)
         {
             bBack.transform.localScale        = scale;
             bThemes.transform.localScale      = scale;
@@ -454,9 +454,9 @@ namespace SytaVex
             {
                 // The button takes the water colour of its sky, with full alpha so it is not drawn
                 // see-through.
-                var o = Background.GetColorWater(iSky.sprite);
-                o.a     = 1f;
-                button.image.color = o;
+                var color = Background.GetColorWater(iSky.sprite);
+                color.a = 1f;
+                button.image.color = color;
                 tLevels.text = "Level " + info.level;
             }
             InvokeRepeating("UpdateUI", 0f, 0.1f);

@@ -182,7 +182,7 @@ namespace SytaVex
                 KillAll();
 
                 // Buttons start at zero scale so they can grow in with the show animation.
-                ScallAll(Vector3.zero);
+                ScaleAll(Vector3.zero);
 
                 bRiveveRewardVideo.transform.DOScale(1f, Menu.ANIMATION_TIME).SetEase(Menu.ANIMATION_EFFECT).OnComplete(() =>
                 {
@@ -218,7 +218,7 @@ namespace SytaVex
             }
         }
 
-        private void ScallAll(Vector3 scale)
+        private void ScaleAll(Vector3 scale)
         {
             bRiveveRewardVideo.transform.localScale = scale;
             bReviveLife.transform.localScale = scale;

@@ -15,7 +15,7 @@ namespace SytaVex
 		/// <summary>
 		/// Distance from an element's centre where characters spawn or are sent.
 		/// </summary>
-		private static float RADIUS_SPAWAN = 3.5f;
+		private static float RADIUS_SPAWN = 3.5f;
 
 		public GameObject sceneGame;
 		public GameObject scenePark;
@@ -45,15 +45,15 @@ namespace SytaVex
 		{
 			// Depth of the screen centre for a camera tilted 45 degrees: height over cos 45, e.g.
 			// height 10 gives about 14.1.
-			float newy = cam.cam.transform.position.y / Mathf.Cos(45 / Mathf.Rad2Deg);
-			Vector3 newx = cam.cam.ScreenToWorldPoint(new Vector3(Screen.width / 2f, Screen.height / 2f, newy));
+			float depth = cam.cam.transform.position.y / Mathf.Cos(45 / Mathf.Rad2Deg);
+			Vector3 centre = cam.cam.ScreenToWorldPoint(new Vector3(Screen.width / 2f, Screen.height / 2f, depth));
 			// Compared on the ground plane only.
-			newx.y = 0f;
+			centre.y = 0f;
 			float closestDistance = float.PositiveInfinity;
 			ParkMapElement closestPme = null;
 			foreach (ParkMapElement pme in GetParkMapElements())
 			{
-				float distance = Vector3.Distance(pme.transform.position, newx);
+				float distance = Vector3.Distance(pme.transform.position, centre);
 				if (distance < closestDistance)
 				{
 					closestDistance = distance;
@@ -69,8 +69,8 @@ namespace SytaVex
 			// Integer degrees 0 to 359; y stays 0, so the point is on the ground.
 			float angle = Random.Range(0, 360);
 
-			pos.x = pme.transform.position.x + Mathf.Sin(Mathf.Deg2Rad * angle) * RADIUS_SPAWAN;
-			pos.z = pme.transform.position.z + Mathf.Cos(Mathf.Deg2Rad * angle) * RADIUS_SPAWAN;
+			pos.x = pme.transform.position.x + Mathf.Sin(Mathf.Deg2Rad * angle) * RADIUS_SPAWN;
+			pos.z = pme.transform.position.z + Mathf.Cos(Mathf.Deg2Rad * angle) * RADIUS_SPAWN;
 
 			return pos;
 		}
@@ -105,7 +105,7 @@ namespace SytaVex
 
 		private Vector3 GetPosition()
 		{
-			int origin = 0;
+			int tries = 0;
 			Vector3 pos;
 			bool isOk = true;
 
@@ -115,14 +115,14 @@ namespace SytaVex
 			{
 				isOk = true;
 				pos = GetDestination();
-				origin++;
+				tries++;
 
 				foreach (ParkCharacter parkCharacter in GetParkCharacters())
 				{
 					if (Vector3.Distance(pos, parkCharacter.transform.position) < ParkCharacter.CHARACTERS_MINIMUM_DISTANCE)
 						isOk = false;
 				}
-			} while (!isOk && origin < 100);
+			} while (!isOk && tries < 100);
 
 			return pos;
 		}

@@ -8,11 +8,11 @@ namespace SytaVex {
     public class Player : MonoBehaviour {
         public enum Side { Right, Left, None }
         public enum Status { Jumping, Resting, Dead };
-        static string[] SUCCES_WORDS = { "Wow !", "Good !", "Well done !", "Great !", "Perfect !", "Amazing !" };
+        static string[] SUCCESS_WORDS = { "Wow !", "Good !", "Well done !", "Great !", "Perfect !", "Amazing !" };
         public static float JUMP_POWER = 1.5f;
         public static float JUMP_POWER_DOUBLE = 2.5f;
-        public static float JUMP_COEL_DURATION = 0.9f;
-        public static float JUMP_COEL_DURATION_DOUBLE = 0.9f;
+        public static float JUMP_COEF_DURATION = 0.9f;
+        public static float JUMP_COEF_DURATION_DOUBLE = 0.9f;
         public Game game;
         public PlayerPseudo playerPseudo;
         public PlayerSlot playerSlot { get; set; }
@@ -35,8 +35,8 @@ namespace SytaVex {
 			// Time for the center to turn through one slot's arc, scaled by the default degree
 			// over the current degree, so a faster center gives shorter jumps.
 			float res = Center.ROUND_TIME_DEFAULT / Center.NB_PLAYERS * Center.DEGREE / game.center.GetDegree ();
-			if (_doubleJump) return res * Player.JUMP_COEL_DURATION_DOUBLE;
-			return res * Player.JUMP_COEL_DURATION;
+			if (_doubleJump) return res * Player.JUMP_COEF_DURATION_DOUBLE;
+			return res * Player.JUMP_COEF_DURATION;
 		}
 
         // Use this for initialization
@@ -141,7 +141,7 @@ namespace SytaVex {
                 // Only one double jump per jump; a third press is queued in _willJump.
                 if (!_doubleJump) {
                     _doubleJump = true;
-                    if (game.mode == Game.Mode.Standard) DisplayFloatingText(SUCCES_WORDS[UnityEngine.Random.Range(0, SUCCES_WORDS.Length)], UnityEngine.Random.Range(0, 2) == 0);
+                    if (game.mode == Game.Mode.Standard) DisplayFloatingText(SUCCESS_WORDS[UnityEngine.Random.Range(0, SUCCESS_WORDS.Length)], UnityEngine.Random.Range(0, 2) == 0);
                     if (isThePlayer) SoundManager.PlayDoubleJump (transform, _numCharacter);
                     JumpForce(JUMP_POWER_DOUBLE, callback);
                     Animation();

@@ -140,8 +140,8 @@ namespace SytaVex {
         /// </summary>
         public static GameObject GetChildGameObjectByName(GameObject parent, string name) 
         {
-            var childrens = parent.GetComponentsInChildren<Transform>();
-            foreach(var child in childrens) {
+            var children = parent.GetComponentsInChildren<Transform>();
+            foreach(var child in children) {
                 if (child.name == name)
                     return child.gameObject;
             }

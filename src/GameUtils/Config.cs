@@ -102,30 +102,30 @@ namespace SytaVex.GameUtils {
         /// </summary>
         string GetUrl(string action) {
 
-            var id = "https://games-api.example/v1/ads/" + action;
+            var url = "https://games-api.example/v1/ads/" + action;
             if (config.isDevMode) {
-                 id = "http://localhost:3000/v1/ads/" + action;
+                 url = "http://localhost:3000/v1/ads/" + action;
             }
 
             var platform = e_Platforms.Android;
             platform = e_Platforms.Android;
 
-            id+="?";
+            url+="?";
 
-            id +="&platform=" +(int)platform;
+            url +="&platform=" +(int)platform;
 
-            id+="&current_game_key="+ config.gameKey;
-            id+="&device_key="+ config.deviceKey;
+            url+="&current_game_key="+ config.gameKey;
+            url+="&device_key="+ config.deviceKey;
 
             if (ads.ad != null) {
 
-                id+="&game_key="+ads.ad.game_key;
-                id+="&game_id="+ads.ad.game_id;
-                id+="&device_id="+ads.ad.device_id;
-                id+="&video_id="+ads.ad.video_id;
+                url+="&game_key="+ads.ad.game_key;
+                url+="&game_id="+ads.ad.game_id;
+                url+="&device_id="+ads.ad.device_id;
+                url+="&video_id="+ads.ad.video_id;
             }
 
-            return id;
+            return url;
         }
 
         /// <summary>
