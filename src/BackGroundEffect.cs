@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 namespace SytaVex {
     public class BackGroundEffect : MonoBehaviour {
-        public static Color FASTER_COLOR = new Color(0, (float)246 / 255, 1, 1);
+        public static Color FASTER_COLOR = new Color(0, 246f / 255, 1, 1);
         public static Color DIE_COLOR = new Color(1, 0, 0, 1);
 
         public Image bkgColor;

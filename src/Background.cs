@@ -35,7 +35,7 @@ namespace SytaVex
             // Screens narrower than this width/height ratio leave the background at y = 0; wider
             // ones push it up.
             var logAspectRatio = 0.46205357f;
-            var aspectRatio = (float)Screen.width / (float)Screen.height;
+            var aspectRatio = (float)Screen.width / Screen.height;
 
             var diff = aspectRatio - logAspectRatio;
 

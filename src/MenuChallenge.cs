@@ -72,7 +72,7 @@ namespace SytaVex {
         float GetHeight() {
             // GetComponentsInChildren skips inactive objects by default, so only shown rows count.
             // For example, 2 rows give 220 + 2 × 180 = 580.
-            return 220 + base.GetComponentsInChildren<ChallengeLine>().Length * 180;
+            return 220 + GetComponentsInChildren<ChallengeLine>().Length * 180;
         }
 
         Vector3 GetEndPos() {

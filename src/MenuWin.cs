@@ -69,7 +69,7 @@ namespace SytaVex
         private void InstantiateWinFX()
         {
             // Three heavy haptic pulses, at 0, 0.5 and 1 second.
-            _fxWin = Instantiate(game.resourcesManager.FXWin, game.center.pillar.transform) as GameObject;
+            _fxWin = Instantiate(game.resourcesManager.FXWin, game.center.pillar.transform);
             Vibration();
             Invoke("Vibration", 0.5f);
             Invoke("Vibration", 1f);

@@ -129,7 +129,7 @@ namespace SytaVex
 
 		private ParkCharacter CreateCharacter()
 		{
-			ParkCharacter character = (Instantiate(resourcesManager.ParkCharacter, transform) as GameObject).GetComponent<ParkCharacter>();
+			ParkCharacter character = Instantiate(resourcesManager.ParkCharacter, transform).GetComponent<ParkCharacter>();
 			character.park = this;
 			character.num = Characters.GetRandomUnlockCharactersIndex();
 			return character;

@@ -55,17 +55,17 @@ namespace SytaVex
 
         Diamond diamond;
 
-        public ParkCharacter.State _state;
+        public State _state;
 
-        public ParkCharacter.State state {
+        public State state {
             get { return _state; }
             set { 
                 if(_state != value) {
                     // Move needs nothing here because SetDestination has already started the agent
                     // and the walk animation.
-                    if (value == ParkCharacter.State.Move) {
+                    if (value == State.Move) {
                         
-                    }else if(value == ParkCharacter.State.Idle) {
+                    }else if(value == State.Idle) {
                         navMeshAgent.isStopped = true;
                         characterAnimation.StartIdle();
                     }
@@ -82,7 +82,7 @@ namespace SytaVex
         // Start is called before the first frame update
         void Start()
         {
-            characterAnimation = gameObject.AddComponent(typeof(ParkCharacterAnimation)) as ParkCharacterAnimation;
+            characterAnimation = gameObject.AddComponent<ParkCharacterAnimation>();
             characterAnimation.park = park;
             SetCharacterSkin();
 

@@ -35,8 +35,8 @@ namespace SytaVex {
 			// Time for the center to turn through one slot's arc, scaled by the default degree
 			// over the current degree, so a faster center gives shorter jumps.
 			float res = Center.ROUND_TIME_DEFAULT / Center.NB_PLAYERS * Center.DEGREE / game.center.GetDegree ();
-			if (_doubleJump) return res * Player.JUMP_COEF_DURATION_DOUBLE;
-			return res * Player.JUMP_COEF_DURATION;
+			if (_doubleJump) return res * JUMP_COEF_DURATION_DOUBLE;
+			return res * JUMP_COEF_DURATION;
 		}
 
         // Use this for initialization

@@ -31,7 +31,7 @@ namespace SytaVex {
             if(game.status == Game.Status.Menu) {
                 Vector3? inputTap = Utils.GetInputTap();
                 if (inputTap.HasValue) {
-                    Vector3 screenSpace = (Vector3)inputTap;
+                    Vector3 screenSpace = inputTap.Value;
                     // Depth 10 only gives ScreenToWorldPoint a point along the ray; the raycast
                     // distance is 20.
                     screenSpace.z = 10;

@@ -30,7 +30,7 @@ namespace SytaVex {
 
         private void Start()
         {
-            RectTransform contentRT = content.GetComponent<RectTransform>() as RectTransform;
+            RectTransform contentRT = content.GetComponent<RectTransform>();
             // Opens by scaling the content from zero with an elastic ease over 0.3 s.
             contentRT.localScale = Vector3.zero;
             contentRT.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutElastic, 1f, 0.3f);

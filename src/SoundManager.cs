@@ -69,7 +69,7 @@ namespace SytaVex {
                 if (KEY_NAME == null) {
                     Init();
                 }
-                MasterAudio.FireCustomEvent(KEY_NAME[SoundManager.e_Effects.DoubleJump] + (num%NUMBER_DOUBLEJUMP+1), originObject);
+                MasterAudio.FireCustomEvent(KEY_NAME[e_Effects.DoubleJump] + (num%NUMBER_DOUBLEJUMP+1), originObject);
             }
         }
 
