@@ -48,9 +48,7 @@ namespace SytaVex {
             // Seconds accumulate only while playing, so pauses and menus don't count toward the
             // goal.
             if (game.status == Game.Status.Playing && mode == Mode.Seconds) {
-                if (game.status == Game.Status.Playing) {
-                    value += Time.deltaTime;
-                }
+                value += Time.deltaTime;
             }
             UpdateIHM();
         }

@@ -168,7 +168,6 @@ namespace SytaVex
                 var chances = new System.Collections.Generic.List<int>();
 
                 int i = 0;
-                var level = DataManager.GetLevel();
                 foreach (var s in game.resourcesManager.charactersSprite)
                 {
                     if (DataManager.IsUnlockNumCharacter(i))
@@ -219,20 +218,16 @@ namespace SytaVex
             }
 
             // Built again at each call, so characters unlocked since the last one join it.
-            CHARACTERS_UNLOCK_CHANCE = null;
-            if(CHARACTERS_UNLOCK_CHANCE == null)
-            {
-                CHARACTERS_UNLOCK_CHANCE = new System.Collections.Generic.List<int>();
+            CHARACTERS_UNLOCK_CHANCE = new System.Collections.Generic.List<int>();
 
-                for (int i = 0; i < infos.Length; ++i)
+            for (int i = 0; i < infos.Length; ++i)
+            {
+                if (DataManager.IsUnlockNumCharacter(i))
                 {
-                    if (DataManager.IsUnlockNumCharacter(i))
+                    int nb = (1050 - infos[i].diamonds) / 50;
+                    for (int j = 0; j < nb; ++j)
                     {
-                        int nb = (1050 - infos[i].diamonds) / 50;
-                        for (int j = 0; j < nb; ++j)
-                        {
-                            CHARACTERS_UNLOCK_CHANCE.Add(i);
-                        }
+                        CHARACTERS_UNLOCK_CHANCE.Add(i);
                     }
                 }
             }

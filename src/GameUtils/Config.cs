@@ -108,7 +108,6 @@ namespace SytaVex.GameUtils {
             }
 
             var platform = e_Platforms.Android;
-            platform = e_Platforms.Android;
 
             url+="?";
 
