@@ -25,7 +25,7 @@ namespace SytaVex
             willChange = Random.Range(0, 2) == 0;
             // Starts the beam aligned on a random sector boundary so rotations stay on multiples
             // of 72.
-            var adjustmentAngle = (360f / Center.NB_PLAYERS) * Random.Range(0, Center.NB_PLAYERS);
+            var adjustmentAngle = STOPPING_ANGLE * Random.Range(0, Center.NB_PLAYERS);
 
             transform.Rotate(Vector3.up, adjustmentAngle);
 

@@ -39,7 +39,7 @@ namespace SytaVex
         {
             UpdateIHM();
             // Invoked by method name, so renaming UpdateIHM stops the refresh.
-            this.InvokeRepeating("UpdateIHM", 0.1f, 0.1f);
+            this.InvokeRepeating("UpdateIHM", MenuGame.UPDATE_UI_TIME, MenuGame.UPDATE_UI_TIME);
         }
 
         private void UpdateIHM()

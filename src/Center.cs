@@ -66,7 +66,7 @@ namespace SytaVex
             slot.num = num;
             // Slot 0 sits at 180 degrees, facing the player set to yaw 180 in Game.Reset; others
             // every 72 degrees.
-            slot.angle = 180 + ((360 / NB_PLAYERS) * num);
+            slot.angle = 180 + Beam.STOPPING_ANGLE * num;
 
             slot.SetGame(game);
 
@@ -196,7 +196,7 @@ namespace SytaVex
             // Grows 12.5% per round, then rounds down to a multiple of 72 so beams stop on sector
             // boundaries: round 1 gives 360, round 2 gives 405 then 360, round 3 gives 455.6 then
             // 432.
-            degreeRound -= degreeRound % 72;
+            degreeRound -= degreeRound % Beam.STOPPING_ANGLE;
 
             return degreeRound;
         }

@@ -25,7 +25,7 @@ namespace SytaVex {
             tNum.text = "" + this.num;
             UpdateUI();
             // Polled every 0.1 s, so lock and done states follow saved progress.
-            InvokeRepeating("UpdateUI", 0.1f, 0.1f);
+            InvokeRepeating("UpdateUI", MenuGame.UPDATE_UI_TIME, MenuGame.UPDATE_UI_TIME);
         }
 
         void UpdateUI() {

@@ -103,7 +103,7 @@ namespace SytaVex {
 
         float AngleAnticipation() {
             // Window is three quarters of the arc that one slot covers.
-            return Center.DEGREE / Center.NB_PLAYERS * 0.75f;
+            return Beam.STOPPING_ANGLE * 0.75f;
         }
     }
 }

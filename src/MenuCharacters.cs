@@ -65,7 +65,7 @@ namespace SytaVex
             }
             // The cell polls every 0.1 s, so it reflects diamond and unlock changes made anywhere
             // else.
-            InvokeRepeating("UpdateUI", 0f, 0.1f);
+            InvokeRepeating("UpdateUI", 0f, MenuGame.UPDATE_UI_TIME);
         }
 
         public bool IsUnlock()
@@ -289,7 +289,7 @@ namespace SytaVex
             float nbLines = ((num + CELL_NB_BY_LINE) / CELL_NB_BY_LINE);
             
             float height = (CELL_HEIGHT * nbLines) + (CELL_SPACE * (nbLines - 1));
-            return new Vector2(1242, height) * GetScale().x;
+            return new Vector2(Utils.WIDTH, height) * GetScale().x;
         }
 
         void Awake()
@@ -454,7 +454,7 @@ namespace SytaVex
                 button.image.color = color;
                 tLevels.text = "Level " + info.level;
             }
-            InvokeRepeating("UpdateUI", 0f, 0.1f);
+            InvokeRepeating("UpdateUI", 0f, MenuGame.UPDATE_UI_TIME);
         }
 
         void UpdateUI()

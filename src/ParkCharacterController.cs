@@ -41,19 +41,19 @@ namespace SytaVex
             Vector3 direction = park.cam.cam.ScreenToWorldPoint(screenSpace) - origin;
             RaycastHit hit;
 
-            if(Physics.Raycast(origin, direction.normalized, out hit, 100f, 1 << 0xA)) {
+            if(Physics.Raycast(origin, direction.normalized, out hit, 100f, 1 << 10)) {
                 ParkCharacter pc = hit.collider.gameObject.GetComponent<ParkCharacter>();
                 SetFocus(pc);
                 return true;
             }
 
-            if(Physics.Raycast(origin, direction.normalized, out hit, 100f, 1 << 0xB)) {
+            if(Physics.Raycast(origin, direction.normalized, out hit, 100f, 1 << 11)) {
                 // The collider sits on a child, so ParkMapElement is looked up on its parent.
                 hit.collider.gameObject.transform.parent.gameObject.GetComponent<ParkMapElement>().Buy();
                 return true;
             }
 
-            if(Physics.Raycast(origin, direction.normalized, out hit, 100f, 1 << 0xD)) {
+            if(Physics.Raycast(origin, direction.normalized, out hit, 100f, 1 << 13)) {
                 ParkMapElement mapElement = hit.collider.gameObject.transform.parent.gameObject.GetComponent<ParkMapElement>();
                 GameObject cp = Instantiate(park.resourcesManager.PopupAddActivity);
                 PopupAddActivity ptc = cp.GetComponent<PopupAddActivity>();

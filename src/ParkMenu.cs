@@ -73,7 +73,7 @@ namespace SytaVex {
 		// Start is called before the first frame update
 		void Start() {
 			// HUD state is polled every 0.1 s instead of reacting to events.
-			InvokeRepeating("UpdateIHM", 0.1f, 0.1f);
+			InvokeRepeating("UpdateIHM", MenuGame.UPDATE_UI_TIME, MenuGame.UPDATE_UI_TIME);
 		}
 
 		private void InitButtonsActivities() {

@@ -5,7 +5,7 @@ namespace SytaVex {
     public class PopUp : MonoBehaviour {
        
         //Const
-        public static float SCALE = Screen.width / 1242.0f;
+        public static float SCALE = Screen.width / Utils.WIDTH;
 
         //Objects
         public Button buttonLeft;
