@@ -7,12 +7,12 @@ using UnityEngine;
 
 namespace SytaVex
 {
+    /// <summary>
+    /// Visitor behaviour: roams at random, joins activities, and drops a diamond to be
+    /// collected with a tap.
+    /// </summary>
     public class ParkCharacter : MonoBehaviour
     {
-        /// <summary>
-        /// Visitor behaviour: roams at random, joins activities, and drops a diamond to be
-        /// collected with a tap.
-        /// </summary>
         public static float SPEED = 2;
         public static float DEGREE_SPEED = 6f;
 
