@@ -113,8 +113,8 @@ namespace SytaVex
 
         /// <summary>
         /// Counts it down from MAX_ITERATION, flipping between +25 and -25 degrees on z: 10 gives
-        /// -25 in half a second, 9 gives +25, and so on down to 0, which returns to level. That makes
-        /// eleven tweens, 10.5 seconds in all.
+        /// -25 in half a second, 9 gives +25, and so on down to 0, which returns to level. That
+        /// makes eleven tweens, 10.5 seconds in all.
         /// </summary>
         void Rotate2(float it) {
             rotate = true;
